@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a pipe end; only its position is used, to match connections.
+/// </summary>
+public class PipeConnector : MonoBehaviour {
+	public PipeConnector() : base() { }
+
+	void Start() {
+	}
+
+	void Update() {
+	}
+}
