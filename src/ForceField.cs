@@ -1,6 +1,13 @@
 using UnityEngine;
 
 public partial class ForceField : MonoBehaviour {
+	public float spinTime = 1f, onHeight = 1f, offHeight;
+	float _countdown;
+	bool _lastOn;
+	Pipe _pipe;
+	BoxCollider _collider;
+	MeshRenderer _renderer;
+
 	/// <summary>
 	/// Starts as on so the first Update sees any pipe that is off as a change and applies the off
 	/// state.

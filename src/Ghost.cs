@@ -1,6 +1,14 @@
 using UnityEngine;
 
 public partial class Ghost : MonoBehaviour {
+	public float fade;
+	Material[] _materials;
+	LightDetector _detector;
+	GameObject _player;
+	MeshRenderer _lose;
+	bool _ending;
+	float _countdown;
+
 	public Ghost() : base() { }
 
 	void Start() {

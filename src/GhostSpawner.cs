@@ -1,6 +1,13 @@
 using UnityEngine;
 
 public partial class GhostSpawner : MonoBehaviour {
+	public GameObject ghostPrefab;
+	public float minWaitTime, maxWaitTime, minActiveTime, maxActiveTime, fadeTime = 1f, height;
+	float _countdown;
+	Transform _player;
+	int _state;
+	Ghost _ghost;
+
 	public GhostSpawner() : base() { }
 
 	void Start() {

@@ -1,6 +1,10 @@
 using UnityEngine;
 
 public partial class Highlight : MonoBehaviour {
+	MeshRenderer _renderer;
+	Camera _camera;
+	bool _highlighted;
+
 	public Highlight() : base() { }
 
 	void Start() {

@@ -2,6 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public partial class LightDetector : MonoBehaviour {
+	public float minLightness, maxLightness = 1f, fadeTime = 1f;
+	Music _music;
+	List<TileLight> _lights;
+	float _desiredLightness, _currentLightness;
+
 	public LightDetector() : base() { }
 
 	void Start() {

@@ -1,6 +1,12 @@
 using UnityEngine;
 
 public partial class Music : MonoBehaviour {
+	public AudioClip light, dark;
+	public float minWaitTime, maxWaitTime, minPlayTime, maxPlayTime, fadeTime = 1f, lightness;
+	AudioSource _lightAudioSource, _darkAudioSource;
+	float _countdown;
+	int _state;
+
 	public Music() : base() { }
 
 	void Start() {

@@ -2,11 +2,24 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public partial class Pipe : MonoBehaviour {
+	public bool root;
+	public PipeConnector[] connectors;
+	static List<Pipe> _allPipes;
+	static GameObject[] _allPipeObjects;
+	static int _pipesCreated;
+	static Pipe _root;
+	bool _on, _spinning;
+	List<Pipe> _connectingPipes;
+	TileLight _tileLight;
+	float _timeLeftToSpin, _spinTime;
+	Quaternion _startRotation, _destRotation;
+
 	public Pipe() : base() { }
 
 	void Start() {
-		// The static lists are filled by the first pipe to start and shared by all pipes.
-		if (_allPipes == null) {
+		// The static lists are filled by the first pipe of each level to start and shared by its
+		// pipes; statics outlive a level load, so a full count means the last level's pipes.
+		if (_allPipes == null || _pipesCreated == _allPipeObjects.Length) {
 			_allPipes = new List<Pipe>();
 			_allPipeObjects = GameObject.FindGameObjectsWithTag("Pipe");
 			_pipesCreated = 0;

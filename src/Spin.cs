@@ -1,6 +1,8 @@
 using UnityEngine;
 
 public partial class Spin : MonoBehaviour {
+	public float rate = 90f;
+
 	public Spin() : base() { }
 
 	void Start() {

@@ -1,6 +1,11 @@
 using UnityEngine;
 
 public partial class TileLight : MonoBehaviour {
+	public float onTime = 1f;
+	Light _light;
+	float _onIntensity, _targetIntensity;
+	bool _lastOn;
+
 	public TileLight() : base() { }
 
 	void Start() {

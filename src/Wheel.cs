@@ -1,6 +1,15 @@
 using UnityEngine;
 
 public partial class Wheel : MonoBehaviour {
+	public Pipe pipe;
+	public GameObject pivot;
+	public float spinTime = 1f, spinSpeed = 180f;
+	public Vector3 axis = Vector3.forward;
+	Highlight _highlight;
+	AudioSource _audioSource;
+	bool _spinning;
+	float _timeLeftToSpin;
+
 	public Wheel() : base() { }
 
 	void Start() {
