@@ -3,16 +3,12 @@ using UnityEngine;
 public partial class ForceField : MonoBehaviour {
 	public float spinTime = 1f, onHeight = 1f, offHeight;
 	float _countdown;
-	bool _lastOn;
+	// Starts as on so the first Update sees any pipe that is off as a change and applies the off
+	// state.
+	bool _lastOn = true;
 	Pipe _pipe;
 	BoxCollider _collider;
 	MeshRenderer _renderer;
-
-	/// <summary>
-	/// Starts as on so the first Update sees any pipe that is off as a change and applies the off
-	/// state.
-	/// </summary>
-	public ForceField() : base() { _lastOn = true; }
 
 	void Start() {
 		_countdown = spinTime;

@@ -9,8 +9,6 @@ public partial class Ghost : MonoBehaviour {
 	bool _ending;
 	float _countdown;
 
-	public Ghost() : base() { }
-
 	void Start() {
 		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
 		_materials = new Material[renderers.Length];

@@ -8,8 +8,6 @@ public partial class GhostSpawner : MonoBehaviour {
 	int _state;
 	Ghost _ghost;
 
-	public GhostSpawner() : base() { }
-
 	void Start() {
 		// A random first delay up to minWaitTime staggers spawners that start together.
 		_countdown = Random.Range(0f, minWaitTime);

@@ -5,8 +5,6 @@ public partial class Highlight : MonoBehaviour {
 	Camera _camera;
 	bool _highlighted;
 
-	public Highlight() : base() { }
-
 	void Start() {
 		// Hides and locks the cursor so the camera's forward ray acts as the aim.
 		Screen.showCursor = false;

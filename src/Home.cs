@@ -1,8 +1,6 @@
 using UnityEngine;
 
 public class Home : MonoBehaviour {
-	public Home() : base() { }
-
 	void Start() {
 	}
 

@@ -7,8 +7,6 @@ public partial class LightDetector : MonoBehaviour {
 	List<TileLight> _lights;
 	float _desiredLightness, _currentLightness;
 
-	public LightDetector() : base() { }
-
 	void Start() {
 		_music = GetComponent<Music>();
 		// Tile lights are gathered once, so lights spawned later are ignored.

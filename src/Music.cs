@@ -7,8 +7,6 @@ public partial class Music : MonoBehaviour {
 	float _countdown;
 	int _state;
 
-	public Music() : base() { }
-
 	void Start() {
 		_lightAudioSource = gameObject.AddComponent<AudioSource>();
 		_lightAudioSource.playOnAwake = false;

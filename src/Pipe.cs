@@ -14,8 +14,6 @@ public partial class Pipe : MonoBehaviour {
 	float _timeLeftToSpin, _spinTime;
 	Quaternion _startRotation, _destRotation;
 
-	public Pipe() : base() { }
-
 	void Start() {
 		// The static lists are filled by the first pipe of each level to start and shared by its
 		// pipes; statics outlive a level load, so a full count means the last level's pipes.

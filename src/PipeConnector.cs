@@ -4,8 +4,6 @@ using UnityEngine;
 /// Marks a pipe end; only its position is used, to match connections.
 /// </summary>
 public class PipeConnector : MonoBehaviour {
-	public PipeConnector() : base() { }
-
 	void Start() {
 	}
 

@@ -3,8 +3,6 @@ using UnityEngine;
 public partial class Spin : MonoBehaviour {
 	public float rate = 90f;
 
-	public Spin() : base() { }
-
 	void Start() {
 	}
 

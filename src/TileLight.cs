@@ -6,8 +6,6 @@ public partial class TileLight : MonoBehaviour {
 	float _onIntensity, _targetIntensity;
 	bool _lastOn;
 
-	public TileLight() : base() { }
-
 	void Start() {
 		_light = gameObject.GetComponent<Light>();
 		_light.enabled = false;

@@ -10,8 +10,6 @@ public partial class Wheel : MonoBehaviour {
 	bool _spinning;
 	float _timeLeftToSpin;
 
-	public Wheel() : base() { }
-
 	void Start() {
 		_highlight = GetComponent<Highlight>();
 		_audioSource = GetComponent<AudioSource>();
