@@ -33,11 +33,10 @@ public partial class ForceField : MonoBehaviour {
 		// then rotates a quarter turn every frame.
 		_countdown -= spinTime * Time.deltaTime;
 		if (_countdown <= 0f) {
-			transform.localRotation = transform.localRotation * Quaternion.AngleAxis(90f, new Vector3(0f, 0f, 1f));
+			transform.localRotation = transform.localRotation * Quaternion.AngleAxis(90f, Vector3.forward);
 		}
-		bool pipeOn = _pipe.on;
-		if (pipeOn != _lastOn) {
-			_lastOn = pipeOn;
+		if (_pipe.on != _lastOn) {
+			_lastOn = _pipe.on;
 			_renderer.enabled = _lastOn;
 			// A zero offHeight also disables the collider, so players pass through an unpowered
 			// field.

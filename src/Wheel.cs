@@ -25,10 +25,9 @@ public partial class Wheel : MonoBehaviour {
 			pipe.Rotate(spinTime);
 		}
 		if (_spinning) {
-			Transform pivotTransform = pivot.transform;
 			// The wheel turns only for looks; the pipe does its own timed rotation over the same
 			// spinTime.
-			pivotTransform.rotation = pivotTransform.rotation * Quaternion.AngleAxis(spinSpeed * Time.deltaTime, axis);
+			pivot.transform.rotation = pivot.transform.rotation * Quaternion.AngleAxis(spinSpeed * Time.deltaTime, axis);
 			_timeLeftToSpin -= Time.deltaTime;
 			if (_timeLeftToSpin <= 0f) {
 				_spinning = false;
